@@ -1,9 +1,5 @@
-using Intel.Overclocking.SDK.ControlOperationResult;
-using Intel.Overclocking.SDK.Platform;
 using Intel.Overclocking.SDK.Tuning;
 using System.Collections.Generic;
-using Intel.Overclocking.SDK.Profile;
-using Intel.Overclocking.SDK.SystemCheck;
 
 namespace CMStatus
 {

@@ -6,11 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 
-namespace Intel.Overclocking.SDK.ControlOperationResult { }
-namespace Intel.Overclocking.SDK.Platform { }
-namespace Intel.Overclocking.SDK.Profile { }
-namespace Intel.Overclocking.SDK.SystemCheck { }
-
 namespace Intel.Overclocking.SDK.Tuning
 {
     public class ClientTuningControl

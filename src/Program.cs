@@ -49,8 +49,8 @@ namespace CMStatus {
         }
         private static void GetCPUMemoryOC_status()
         {
-            bool overclocked = false;
-            bool overclocked1 = false;
+            bool cpuOverclocked = false;
+            bool memoryOverclocked = false;
             /*CPU and Memory Overclocking status */
             tuningInfo = new TuningInfo();
             TuningControls = tuningInfo.GetAvailableControls();
@@ -64,11 +64,11 @@ namespace CMStatus {
                 // counts as stock.
                 if (TuningControls.Find(x => x.Id == 0x1D).ActiveValue > DefaultValue)
                 {
-                    overclocked = true;
+                    cpuOverclocked = true;
                 }
                 else
                 {
-                    overclocked = false;
+                    cpuOverclocked = false;
                 }
             } //end CPU and Memory
             if (TuningControls.Find(x => x.Id == 0x40) != null) //Memory Frequency Ratio
@@ -76,15 +76,15 @@ namespace CMStatus {
                 // Any memory ratio other than zero counts as overclocked.
                 if (TuningControls.Find(x => x.Id == 0x40).ActiveValue.ToString() == "0")
                 {
-                    overclocked1 = false;
+                    memoryOverclocked = false;
                 }
                 else
                 {
-                    overclocked1 = true;
+                    memoryOverclocked = true;
                 }
             }
             // Non-short-circuit OR; both flags are already computed, so the result equals ||.
-            if (overclocked | overclocked1)
+            if (cpuOverclocked | memoryOverclocked)
             {
                 outlog.WriteEntry("Arg666^" + 3);
             }

@@ -20,16 +20,16 @@ namespace CMStatus
             // must still handle a null list.
             if (tuning == null) return null;
             List<ClientTuningControl> tuningControlList = tuning.GetAvailableControls();
-            List<ClientTuningControl> temp = new List<ClientTuningControl>();
+            List<ClientTuningControl> enabledControls = new List<ClientTuningControl>();
             // Disabled controls are dropped, so callers see only controls they can read or tune.
             foreach (var control in tuningControlList)
             {
                 if (control.Enabled)
                 {
-                    temp.Add(control);
+                    enabledControls.Add(control);
                 }
             }          
-            return temp;
+            return enabledControls;
         }
         
         public ClientTuningControl GetClientTuningControl(uint controlId)
